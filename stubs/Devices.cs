@@ -38,7 +38,6 @@ namespace UnityEngine
         public void SetInteger(string name, int value) => values[name] = value;
         public int GetInteger(string name) => (int)Get(name);
         public void SetFloat(string name, float value) => values[name] = value;
-        public float GetFloat(string name) => Get(name);
     }
 
     public class Material : Object { }

@@ -29,6 +29,15 @@ public class RuleTests
         Assert.True(Apex(c.down) < Apex() - 0.5f);
     }
 
+    static void Airborne()
+    {
+        Start();
+        Hold(1, c.right);
+        Hold(10);
+        Hold(1, c.up);
+        Hold(10);
+    }
+
     [Fact]
     public void Dash_goes_the_facing_way_once_in_the_air_and_a_hard_landing_with_down_slides()
     {
@@ -38,21 +47,13 @@ public class RuleTests
         Hold(2, c.dash);
         Assert.True(Velocity.x < -30);
 
-        Start();
-        Hold(1, c.right);
-        Hold(10);
-        Hold(1, c.up);
-        Hold(10);
+        Airborne();
         Hold(2, c.dash, c.up);
         Hold(30);
         Hold(2, c.dash, c.right);
         Assert.True(Velocity.x < 20);
 
-        Start();
-        Hold(1, c.right);
-        Hold(10);
-        Hold(1, c.up);
-        Hold(10);
+        Airborne();
         Hold(5, c.dash, c.down);
         Hold(2);
         Assert.True(Velocity.x > 8);
