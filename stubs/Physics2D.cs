@@ -104,7 +104,8 @@ namespace UnityEngine
         /// their messages to both objects.</summary>
         internal static void Simulate(float dt)
         {
-            var solids = Colliders().Where(c => !c.isTrigger && !HasBody(c)).ToList();
+            var cols = Colliders();
+            var solids = cols.Where(c => !c.isTrigger && !HasBody(c)).ToList();
             foreach (var rb in Host.objects.Where(o => o.activeInHierarchy).SelectMany(o => o.comps).OfType<Rigidbody2D>().ToArray())
             {
                 rb.velocity += gravity * (rb.gravityScale * dt);
@@ -113,7 +114,6 @@ namespace UnityEngine
                 rb.Move(new Vector2(0, rb.velocity.y * dt), own, solids);
             }
 
-            var cols = Colliders();
             var now = new Dictionary<(int, int), (Collider2D a, Collider2D b)>();
             for (int i = 0; i < cols.Count; i++)
                 for (int j = i + 1; j < cols.Count; j++)
