@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Cinemachine;
 using UnityEngine;
 using UnityEngine.Events;
@@ -80,13 +81,13 @@ public static class Levels
         var rain = Make("Rain", null, 284, 10).AddComponent<ParticleRainController>();
         rain.gameObject.AddComponent<ParticleSystem>();
         rain.isActive = true;
-        chunks.positions = new System.Collections.Generic.List<Vector2> { new Vector2(284, 0) };
-        chunks.chunks = new System.Collections.Generic.List<ChunkMaster.Chunk>
+        chunks.positions = new List<Vector2> { new Vector2(284, 0) };
+        chunks.chunks = new List<ChunkMaster.Chunk>
         {
             new ChunkMaster.Chunk
             {
-                objects = new System.Collections.Generic.List<GameObject> { rain.gameObject },
-                spriteRenderers = new System.Collections.Generic.List<SpriteRenderer> { Make("Cloud", null, 284, 12).AddComponent<SpriteRenderer>() },
+                objects = new List<GameObject> { rain.gameObject },
+                spriteRenderers = new List<SpriteRenderer> { Make("Cloud", null, 284, 12).AddComponent<SpriteRenderer>() },
             },
         };
 

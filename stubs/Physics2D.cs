@@ -96,7 +96,7 @@ namespace UnityEngine
         internal static float Friction(Collider2D c) => c.sharedMaterial ? c.sharedMaterial.friction : 0.4f;
 
         static List<Collider2D> Colliders() =>
-            Host.objects.Where(o => o.activeInHierarchy).SelectMany(o => o.comps).OfType<Collider2D>().Where(c => c.enabled).ToList();
+            Object.FindObjectsOfType<Collider2D>().Where(c => c.enabled).ToList();
 
         static bool HasBody(Collider2D c) => c.GetComponent<Rigidbody2D>();
 
@@ -106,7 +106,7 @@ namespace UnityEngine
         {
             var cols = Colliders();
             var solids = cols.Where(c => !c.isTrigger && !HasBody(c)).ToList();
-            foreach (var rb in Host.objects.Where(o => o.activeInHierarchy).SelectMany(o => o.comps).OfType<Rigidbody2D>().ToArray())
+            foreach (var rb in Object.FindObjectsOfType<Rigidbody2D>())
             {
                 rb.velocity += gravity * (rb.gravityScale * dt);
                 var own = rb.GetComponent<Collider2D>();
