@@ -17,6 +17,8 @@ public class Enemy : MonoBehaviour
     public Transform feet;
     public LayerMask jumpLayer;
 
+    float nextJump;
+
     void FixedUpdate()
     {
         Move();
@@ -57,10 +59,11 @@ public class Enemy : MonoBehaviour
                 rb.AddForce(new Vector2(-1, 0) * speed, ForceMode2D.Impulse);
             }
 
-            // A new jump coroutine starts on every step the player is more than 0.2 above, so
-            // several can be pending at once.
-            if (Player.player.tr.position.y > transform.position.y + 0.2f)
+            // A jump coroutine starts when the player is more than 0.2 above, at most one per
+            // delay, so pending coroutines cannot find the same ground and stack their jumps.
+            if (Player.player.tr.position.y > transform.position.y + 0.2f && Time.time >= nextJump)
             {
+                nextJump = Time.time + delay;
                 StartCoroutine(DelayedJump());
             }
         }
@@ -79,9 +82,12 @@ public class Enemy : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// Deactivates the enemy, so that a save still holds its slot and records it as off.
+    /// </summary>
     public void Destroy()
     {
-        Destroy(gameObject);
+        gameObject.SetActive(false);
     }
 
     private void OnCollisionEnter2D(Collision2D collision)
@@ -119,6 +125,6 @@ public class Enemy : MonoBehaviour
 
     private void OnDrawGizmosSelected()
     {
-        Gizmos.DrawWireCube(transform.position, new Vector2(activeDist, activeDist));
+        Gizmos.DrawWireCube(transform.position, new Vector2(activeDist * 2, activeDist * 2));
     }
 }

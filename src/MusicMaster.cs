@@ -22,6 +22,12 @@ public class MusicMaster : MonoBehaviour
     /// </summary>
     int songPlaying = -1;
 
+    /// <summary>
+    /// The fade-out still running on each source. A later fade or play of the source stops it, so
+    /// that it cannot stop the source afterwards.
+    /// </summary>
+    Dictionary<AudioSource, Coroutine> fadeOuts = new Dictionary<AudioSource, Coroutine>();
+
     [System.Serializable]
     public class Song
     {
@@ -120,13 +126,16 @@ public class MusicMaster : MonoBehaviour
     public void PlayLayer(LayeredSong.Layer layer, LayeredSong song, float fadeLength = 0)
     {
         Debug.Log("PlayLayer");
-        if (!layer.source.isPlaying)
+        // A layer still fading out counts as silent.
+        if (!layer.source.isPlaying || fadeOuts.ContainsKey(layer.source))
         {
-            // Layer 0 is the timing reference. It is started if silent, and the new layer is moved
-            // to its time so the layers stay in sync.
-            if (!song.layers[0].source.isPlaying)
+            // Layer 0 is the timing reference. It is started at full volume if silent, and the new
+            // layer is moved to its time so the layers stay in sync.
+            if (!song.layers[0].source.isPlaying || fadeOuts.ContainsKey(song.layers[0].source))
             {
+                StopFadeOut(song.layers[0].source);
                 song.layers[0].source.enabled = true;
+                song.layers[0].source.volume = 1;
                 song.layers[0].source.Play();
             }
             layer.source.time = song.layers[0].source.time;
@@ -163,7 +172,20 @@ public class MusicMaster : MonoBehaviour
 
     void Fade(float time, bool fadeOut, float update, AudioSource source)
     {
-        StartCoroutine(FadeCo(time, fadeOut, update, source));
+        StopFadeOut(source);
+        var fade = StartCoroutine(FadeCo(time, fadeOut, update, source));
+        if (fadeOut)
+        {
+            fadeOuts[source] = fade;
+        }
+    }
+
+    void StopFadeOut(AudioSource source)
+    {
+        if (fadeOuts.Remove(source, out var fadeOut))
+        {
+            StopCoroutine(fadeOut);
+        }
     }
 
     public IEnumerator FadeCo(float time, bool fadeOut, float update, AudioSource source)
@@ -189,6 +211,7 @@ public class MusicMaster : MonoBehaviour
             }
             source.Stop();
             source.enabled = false;
+            fadeOuts.Remove(source);
         }
         else
         {

@@ -375,7 +375,7 @@ public class Player : MonoBehaviour
                 // With no direction held, the dash goes the way the hero last faced.
                 if (dashForceAdd == new Vector2(0, 0))
                 {
-                    rb.AddForce(new Vector2(0, -rb.velocity.y));
+                    rb.AddForce(new Vector2(0, -rb.velocity.y), ForceMode2D.Impulse);
                     if (turnedRight)
                     {
                         dashForceAdd.x = 1;

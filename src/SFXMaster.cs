@@ -27,6 +27,11 @@ public class SFXMaster : MonoBehaviour
 
     public Ambience[] ambience;
 
+    /// <summary>
+    /// The fade-out last started on each ambience source.
+    /// </summary>
+    Dictionary<AudioSource, Coroutine> fadeOuts = new Dictionary<AudioSource, Coroutine>();
+
     [System.Serializable]
     public class Ambience
     {
@@ -41,6 +46,11 @@ public class SFXMaster : MonoBehaviour
 
     public void Play(string sound)
     {
+        // A name missing from sfxs plays nothing; GetIndex has logged it.
+        if (GetIndex(sound) == -1)
+        {
+            return;
+        }
         // PlayOneShot lets overlapping effects share one source, each scaled by its own volume.
         source.PlayOneShot(sfxs[GetIndex(sound)].clip, sfxs[GetIndex(sound)].volume);
     }
@@ -50,6 +60,13 @@ public class SFXMaster : MonoBehaviour
         {
             Debug.LogError("Ambience missing");
             return;
+        }
+        // A fade-out still running would stop the source after the fade-in, so it is stopped with
+        // the source, which then fades in again.
+        if (fadeOuts.Remove(ambience[sound].source, out var fadeOut))
+        {
+            StopCoroutine(fadeOut);
+            ambience[sound].source.Stop();
         }
         if (!ambience[sound].source.isPlaying)
         {
@@ -69,7 +86,7 @@ public class SFXMaster : MonoBehaviour
                 // playing.
                 if (item.source.isPlaying)
                 {
-                    StartCoroutine(FadeCo(0.5f, true, 50, item.source));
+                    fadeOuts[item.source] = StartCoroutine(FadeCo(0.5f, true, 50, item.source));
                 }
             }
         }
@@ -77,7 +94,7 @@ public class SFXMaster : MonoBehaviour
         {
             // A single stop fades even a silent source: 0.5 s in 50 steps of 0.01 s, then stop and
             // disable.
-            StartCoroutine(FadeCo(0.5f, true, 50, ambience[sound].source));
+            fadeOuts[ambience[sound].source] = StartCoroutine(FadeCo(0.5f, true, 50, ambience[sound].source));
         }
     }
     

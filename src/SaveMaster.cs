@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections;
 using System.IO;
 using System.Xml;
 using System.Xml.Serialization;
@@ -27,12 +28,17 @@ public class SaveMaster : MonoBehaviour
 
     SaveFile file;
 
+    /// <summary>
+    /// The save being loaded, kept across the scene load until the loaded scene applies it.
+    /// </summary>
+    static SaveFile loading;
+
     
 
     /// <summary>
     /// Fills the file field from the current scene. Slot 0 of the enemy arrays is the "Enemies"
     /// object itself, since GetComponentsInChildren includes the root; nested children are counted
-    /// too.
+    /// too, inactive ones included.
     /// </summary>
     public void AddDataToData()
     {
@@ -40,12 +46,12 @@ public class SaveMaster : MonoBehaviour
 
         // Arrays are sized by one hierarchy walk, so LoadDataToWorld must find the same objects in
         // the same order to apply each slot to the right one.
-        bool[] enableEnemies = new bool[enemies.GetComponentsInChildren<Transform>().Length];
-        Vector2[] positionEnemies = new Vector2[enemies.GetComponentsInChildren<Transform>().Length];
+        bool[] enableEnemies = new bool[enemies.GetComponentsInChildren<Transform>(true).Length];
+        Vector2[] positionEnemies = new Vector2[enemies.GetComponentsInChildren<Transform>(true).Length];
         int at = 0;
-        if (enemies.GetComponentsInChildren<Transform>().Length != 0)
+        if (enemies.GetComponentsInChildren<Transform>(true).Length != 0)
         {
-            foreach (Transform enemy in enemies.GetComponentsInChildren<Transform>())
+            foreach (Transform enemy in enemies.GetComponentsInChildren<Transform>(true))
             {
                 enableEnemies[at] = enemy.gameObject.activeSelf;
                 positionEnemies[at] = enemy.position;
@@ -93,19 +99,29 @@ public class SaveMaster : MonoBehaviour
     
 
     /// <summary>
-    /// Applies entries by position in the hierarchy walk. A scene with more enemy transforms than
-    /// saved entries runs past the arrays and throws.
+    /// Loads the saved level; once it has started, its SaveMaster calls again with the same data,
+    /// which then applies entries by position in the hierarchy walk. A scene with more enemy
+    /// transforms than saved entries runs past the arrays and throws.
     /// </summary>
     public void LoadDataToWorld(SaveFile data)
     {
+        if (loading != data)
+        {
+            loading = data;
+            // The saved build index picks the scene to load.
+            SceneManager.LoadScene(data.level);
+            return;
+        }
+        loading = null;
+
         var enemies = GameObject.Find("Enemies");
 
         bool[] enableEnemies = data.enemiesEna;
         Vector2[] positionEnemies = data.enemiesPos;
         int at = 0;
-        if (enemies.GetComponentsInChildren<Transform>().Length != 0)
+        if (enemies.GetComponentsInChildren<Transform>(true).Length != 0)
         {
-            foreach (Transform enemy in enemies.GetComponentsInChildren<Transform>())
+            foreach (Transform enemy in enemies.GetComponentsInChildren<Transform>(true))
             {
                 enemy.gameObject.SetActive(enableEnemies[at]);
                 enemy.position = positionEnemies[at];
@@ -113,9 +129,6 @@ public class SaveMaster : MonoBehaviour
                 at += 1;
             }
         }
-
-        // The saved build index picks the scene to load.
-        SceneManager.LoadScene(data.level);
 
         if (GameObject.Find("Player") == null)
         {
@@ -126,12 +139,25 @@ public class SaveMaster : MonoBehaviour
     }
 
     /// <summary>
+    /// A load started by LoadDataToWorld goes on in the loaded scene, a frame after it starts, so
+    /// that the player has spawned before the saved position is applied.
+    /// </summary>
+    IEnumerator Start()
+    {
+        yield return null;
+        if (loading != null)
+        {
+            LoadDataToWorld(loading);
+        }
+    }
+
+    /// <summary>
     /// FileMode.Open throws if no save exists at the path.
     /// </summary>
     public SaveFile Load()
     {
         XmlSerializer xml = new XmlSerializer(typeof(SaveFile));
-        FileStream stream = new FileStream(Application.dataPath + path, FileMode.Open);
+        using FileStream stream = new FileStream(Application.dataPath + path, FileMode.Open);
 
         XmlReaderSettings settings = new XmlReaderSettings();
         // Any DTD in the file makes reading throw instead of being processed, and with no resolver

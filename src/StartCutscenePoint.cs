@@ -4,13 +4,13 @@ public class StartCutscenePoint : MonoBehaviour
 {
     public void StartCutScene()
     {
-        // Any exception from PlayCutscene, including a missing CutsceneMaster, is logged as a
-        // missing script.
+        // Only a missing CutsceneMaster is logged as a missing script; any other exception from
+        // PlayCutscene is left to show as itself.
         try
         {
             GetComponent<CutsceneMaster>().PlayCutscene();
         }
-        catch (System.Exception)
+        catch (System.Exception) when (GetComponent<CutsceneMaster>() == null)
         {
             Debug.LogError("Missing cutscene script");
         }

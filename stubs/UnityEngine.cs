@@ -74,13 +74,13 @@ namespace UnityEngine
 
         public T GetComponent<T>() => comps.OfType<T>().FirstOrDefault();
 
-        /// <summary>This object and its active descendants, in hierarchy order.</summary>
-        public T[] GetComponentsInChildren<T>()
+        /// <summary>This object and its active descendants (or all of them), in hierarchy order.</summary>
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
             var found = new List<T>();
             void Walk(GameObject o)
             {
-                if (!o.activeInHierarchy) return;
+                if (!includeInactive && !o.activeInHierarchy) return;
                 found.AddRange(o.comps.OfType<T>());
                 foreach (var child in o.transform.children) Walk(child.gameObject);
             }
@@ -141,7 +141,12 @@ namespace UnityEngine
     {
         internal bool awakened, started;
 
-        public void StartCoroutine(IEnumerator routine) => Host.Run(this, routine);
+        public Coroutine StartCoroutine(IEnumerator routine)
+        {
+            Host.Run(this, routine);
+            return new Coroutine { routine = routine };
+        }
+        public void StopCoroutine(Coroutine routine) => Host.Stop(this, routine.routine);
         public void Invoke(string methodName, float time) => Host.Run(this, Later(methodName, time));
 
         IEnumerator Later(string methodName, float time)
@@ -271,6 +276,7 @@ namespace UnityEngine
     public static class Time
     {
         public static float timeScale { get; set; } = 1;
+        public static float time => (float)Host.time;
         public static float fixedDeltaTime => Host.FrameTime;
         public static float deltaTime => Host.FrameTime * timeScale;
         public static float timeSinceLevelLoad => (float)Host.levelTime;
@@ -308,6 +314,7 @@ namespace UnityEngine
     }
 
     public sealed class WaitForFixedUpdate { }
+    public sealed class Coroutine { internal IEnumerator routine; }
     public sealed class WaitForSeconds
     {
         internal readonly float seconds;

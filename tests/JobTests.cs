@@ -87,6 +87,10 @@ public class JobTests
         Assert.Null(GameObject.Find("Enemy"));
         Assert.False(Find<Animator>("SceneTransitions").GetBool("Death"));
         Assert.True(Hero.x > 37);
+        Click("Save");
+        Click("Load");
+        Hold(3);
+        Assert.Null(GameObject.Find("Enemy"));
     }
 
     [Fact]
@@ -122,6 +126,10 @@ public class JobTests
         WalkTo(11);
         Assert.True(Song("Cave").isPlaying);
         Assert.False(Song("Level").isPlaying);
+        Find<MusicPoint>("CaveMusicEnd").Use();
+        Find<MusicPoint>("CaveMusic").Use();
+        Hold(30);
+        Assert.True(Song("Cave").isPlaying);
         WalkTo(29);
         Assert.False(Song("Cave").isPlaying);
     }
@@ -158,11 +166,12 @@ public class JobTests
     {
         Start();
         WalkTo(5);
+        GameObject.Find("Enemy").SetActive(false);
         Click("Save");
         Assert.Contains("<level>0</level>", File.ReadAllText(Application.dataPath + "/save.xml"));
         var data = SaveMaster.master.Load();
         Assert.Equal(Hero.x, data.playerPos.x);
-        Assert.Equal(new[] { true, true, true }, data.enemiesEna);
+        Assert.Equal(new[] { true, false, true }, data.enemiesEna);
         Assert.Equal(40, data.enemiesPos[1].x);
     }
 
@@ -170,11 +179,15 @@ public class JobTests
     public void Load_returns_to_the_saved_level()
     {
         Start();
+        WalkTo(5);
+        float x = Hero.x;
         Click("Save");
         Host.Load(1);
         Hold(5);
         Click("Load");
+        Hold(3);
         Assert.Equal(0, SceneManager.GetActiveScene().buildIndex);
+        Assert.Equal(x, Hero.x, 2);
     }
 
     [Fact]

@@ -48,6 +48,10 @@ public class RuleTests
         Assert.True(Velocity.x < -30);
 
         Airborne();
+        Hold(2, c.dash);
+        Assert.Equal(0, Velocity.y, 1);
+
+        Airborne();
         Hold(2, c.dash, c.up);
         Hold(30);
         Hold(2, c.dash, c.right);
