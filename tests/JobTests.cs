@@ -145,6 +145,9 @@ public class JobTests
         Assert.Equal(layers[0].source.time, layers[1].source.time);
         WalkTo(27);
         Assert.False(layers[0].source.isPlaying || layers[1].source.isPlaying);
+        WalkTo(5);
+        Assert.True(layers[0].source.isPlaying);
+        Assert.Equal(1, layers[0].source.volume);
     }
 
     [Fact]
