@@ -86,7 +86,7 @@ public class SFXMaster : MonoBehaviour
                 // playing.
                 if (item.source.isPlaying)
                 {
-                    fadeOuts[item.source] = StartCoroutine(FadeCo(0.5f, true, 50, item.source));
+                    FadeOut(item.source);
                 }
             }
         }
@@ -94,8 +94,21 @@ public class SFXMaster : MonoBehaviour
         {
             // A single stop fades even a silent source: 0.5 s in 50 steps of 0.01 s, then stop and
             // disable.
-            fadeOuts[ambience[sound].source] = StartCoroutine(FadeCo(0.5f, true, 50, ambience[sound].source));
+            FadeOut(ambience[sound].source);
         }
+    }
+
+    /// <summary>
+    /// Fades the source out in place of a fade-out still running on it, so that only the one
+    /// recorded can stop it.
+    /// </summary>
+    void FadeOut(AudioSource source)
+    {
+        if (fadeOuts.Remove(source, out var running))
+        {
+            StopCoroutine(running);
+        }
+        fadeOuts[source] = StartCoroutine(FadeCo(0.5f, true, 50, source));
     }
     
     //Add source to ambience
