@@ -31,11 +31,11 @@ public class Enemy : MonoBehaviour
         {
             if (Player.player.tr.position.x < transform.position.x + activeDist)
             {
-                if (Player.player.tr.position.x > transform.position.x + -activeDist)
+                if (Player.player.tr.position.x > transform.position.x - activeDist)
                 {
                     if (Player.player.tr.position.y < transform.position.y + activeDist)
                     {
-                        if (Player.player.tr.position.y > transform.position.y + -activeDist)
+                        if (Player.player.tr.position.y > transform.position.y - activeDist)
                         {
                             return true;
                         }

@@ -160,7 +160,7 @@ public class Player : MonoBehaviour
     private void MovePlayer()
     {
         SetTimeSncPoints();
-        Vector2 force = new Vector2(0, 0);
+        Vector2 force = Vector2.zero;
         if (move)
         {
             if (Input.GetKey(Controls.c.left) && !Input.GetKey(Controls.c.right))
@@ -214,7 +214,7 @@ public class Player : MonoBehaviour
         // impulse.
         if (dashGrav == 0)
         {
-            force = new Vector2(0, 0);
+            force = Vector2.zero;
         }
         rb.AddForce(force, ForceMode2D.Impulse);
 
@@ -330,7 +330,7 @@ public class Player : MonoBehaviour
                 dashing = true;
                 canDash = false;
 
-                Vector2 dashForceAdd = new Vector2(0, 0);
+                Vector2 dashForceAdd = Vector2.zero;
                 // Opposing velocity on each chosen axis is cancelled first, so a dash never has to
                 // fight existing motion.
                 if (Input.GetKey(Controls.c.up))
@@ -373,7 +373,7 @@ public class Player : MonoBehaviour
                 }
 
                 // With no direction held, the dash goes the way the hero last faced.
-                if (dashForceAdd == new Vector2(0, 0))
+                if (dashForceAdd == Vector2.zero)
                 {
                     rb.AddForce(new Vector2(0, -rb.velocity.y), ForceMode2D.Impulse);
                     if (turnedRight)
@@ -504,7 +504,7 @@ public class Player : MonoBehaviour
 
         if (dashGrav == 0)
         {
-            force = new Vector2(0, 0);
+            force = Vector2.zero;
         }
 
         // The 0.1 dead zone keeps the facing from flickering near rest. Mirroring is done by y
