@@ -116,15 +116,13 @@ public class SaveMaster : MonoBehaviour
 
         var enemies = GameObject.Find("Enemies");
 
-        bool[] enableEnemies = data.enemiesEna;
-        Vector2[] positionEnemies = data.enemiesPos;
         int at = 0;
         if (enemies.GetComponentsInChildren<Transform>(true).Length != 0)
         {
             foreach (Transform enemy in enemies.GetComponentsInChildren<Transform>(true))
             {
-                enemy.gameObject.SetActive(enableEnemies[at]);
-                enemy.position = positionEnemies[at];
+                enemy.gameObject.SetActive(data.enemiesEna[at]);
+                enemy.position = data.enemiesPos[at];
 
                 at += 1;
             }
@@ -167,9 +165,6 @@ public class SaveMaster : MonoBehaviour
         XmlReader reader = XmlReader.Create(stream, settings);
 
         // A null result can come back if the root element does not cast to SaveFile.
-        SaveFile data = xml.Deserialize(reader) as SaveFile;
-        stream.Close();
-
-        return data;
+        return xml.Deserialize(reader) as SaveFile;
     }
 }

@@ -15,9 +15,7 @@ public class SceneMaster : MonoBehaviour
 
      public void Enter()
      {
-          var dorPos = doors[doorPoint].transform.position;
-
-          Player.player.tr.position = dorPos;
+          Player.player.tr.position = doors[doorPoint].transform.position;
      }
 
      private void Awake()
@@ -54,16 +52,12 @@ public class SceneMaster : MonoBehaviour
 
                if (lastInDoor)
                {
-                    var dorPos = doors[doorPoint].transform.position;
-
-                    Player.player.tr.position = dorPos;
+                    Player.player.tr.position = doors[doorPoint].transform.position;
 
                     return;
                }
 
-               var pos = spawnPoints[spawnAt].transform.position;
-
-               Player.player.tr.position = pos;
+               Player.player.tr.position = spawnPoints[spawnAt].transform.position;
           }
 
 
